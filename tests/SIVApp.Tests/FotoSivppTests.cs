@@ -165,5 +165,56 @@ namespace SIVApp.Tests
             Banco.Valor(Banco.Principal, "UPDATE SIVPP_ParametrosFotos SET ValidarFotos = 0");
             Assert.True(form.ValidarFoto(new byte[] { 1 }).Sucesso);
         }
+
+        [Fact]
+        public void EnviaFotoPendenteEExcluiAAntiga()
+        {
+            var form = SalvarFoto("Frente", "FRE", new byte[] { 1 });
+            var antiga = form.Foto.Id;
+            form.AtribuirImagem(new byte[] { 2 }, "jpg");
+            form.SaveBusinessObject(true);
+            var foto = form.Foto;
+
+            Assert.True(form.EnviarImagemPendente().Sucesso);
+
+            Assert.Equal(new byte[] { 2 }, File.ReadAllBytes(Path.Combine("servicos", foto.StorageArquivoChave)));
+            Assert.StartsWith($"{foto.Id};12345678000190;Exemplo;", File.ReadAllText("servicos/Laudo_778899-5.txt"));
+            Assert.Equal($"{foto.Id} 1", Fotos("Id || ' ' || Enviada"));
+            Assert.False(File.Exists(Path.Combine("fotos/sivpp", Inspecao.ToString(), antiga + ".jpg")));
+        }
+
+        [Fact]
+        public void EnvioRecusadoFicaRegistradoNaFoto()
+        {
+            Banco.Valor(Banco.Principal, "UPDATE SIVPP_Inspecoes SET LaudoNumero = '0'");
+            var form = SalvarFoto("Frente", "FRE", new byte[] { 1 });
+            form.ServicoNumero = "5001";
+
+            Assert.Equal("Número do laudo não informado.", form.EnviarImagemPendente().Descricao);
+
+            Assert.Equal(0L, Fotos("COUNT(*)", "Enviada = 1 OR FalhaEnvioDataHora IS NULL"));
+            Assert.StartsWith("Falha no envio da foto ao serviço. Empresa: 12345678000190 - Inspeções Exemplo Ltda. OS: 5001. Severidade: Erro. Código: 4000.",
+                (string)Fotos("MensagemEmissaoFotoWS"));
+        }
+
+        [Fact]
+        public void EnvioSemArquivoDaFoto()
+        {
+            var form = SalvarFoto("Frente", "FRE", new byte[] { 1 });
+            File.Delete(form.Foto.ArquivoFoto);
+
+            Assert.Equal(string.Format(MensagemAlerta.ArquivoFotoNaoEncontrado, form.Foto.ArquivoFoto), form.EnviarImagemPendente().Descricao);
+        }
+
+        [Fact]
+        public void RegistraEventoDeFalhaDeEnvio()
+        {
+            var form = new FotoManualSivppFormController { EmpresaId = Empresa };
+
+            form.RegistrarEvento(new OtimizaCoreSF.Mensagem("Serviço fora do ar."));
+
+            Assert.Equal("SIVPP FalhaEnvio StorageUploadFile 3.1.0 Serviço fora do ar.", Banco.Valor(Banco.Historico,
+                $"SELECT Sistema || ' ' || Operacao || ' ' || Metodo || ' ' || VersaoBanco || ' ' || Mensagem FROM Evento WHERE EmpresaId = '{Empresa}'"));
+        }
     }
 }

@@ -272,7 +272,7 @@ namespace SIVApp.Controller
                     return mensagem;
                 }
 
-                string arquivoFoto = string.Format(@"{0}\{1}\{2}", parametrosFotosViewListInfo[0].PastaFotos, Foto.SubPasta, Foto.NomeArquivo);
+                string arquivoFoto = System.IO.Path.Combine(parametrosFotosViewListInfo[0].PastaFotos, Foto.SubPasta, Foto.NomeArquivo);
                 if (!System.IO.File.Exists(arquivoFoto))
                 {
                     throw new System.IO.DirectoryNotFoundException(arquivoFoto);
