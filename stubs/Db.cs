@@ -46,13 +46,13 @@ internal static class Db
         });
     }
 
-    /// <summary>The first row of the query; a failure with <paramref name="naoEncontrado"/> when there is none, unless it is null.</summary>
+    /// <summary>The first row of the query; a failure with <paramref name="naoEncontrado"/> when there is none.</summary>
     internal static Mensagem First<T>(out T item, string naoEncontrado, string connectionString, string sql, params object[] valores) where T : class
     {
         T encontrado = null;
         var mensagem = Try(() => encontrado = (T)Rows(typeof(T), connectionString, sql, valores).FirstOrDefault());
         item = encontrado;
-        return mensagem.Sucesso && encontrado == null && naoEncontrado != null ? new Mensagem(naoEncontrado) : mensagem;
+        return mensagem.Sucesso && encontrado == null ? new Mensagem(naoEncontrado) : mensagem;
     }
 
     /// <summary>Inserts the row, or replaces the one with the same key.</summary>
