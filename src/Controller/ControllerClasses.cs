@@ -771,7 +771,7 @@ namespace SIVApp.Controller
             }
             else
             {
-                 FotosLocalizacoesViewListInfo.TryGet("Descricao <> '' AND Codigo <> 'DLV' AND Codigo <> 'TLV'", out fotoLocalizacaoListValue);
+                 dbMessage = FotosLocalizacoesViewListInfo.TryGet("Descricao <> '' AND Codigo <> 'DLV' AND Codigo <> 'TLV'", out fotoLocalizacaoListValue);
                 if (!dbMessage.Sucesso)
                 {
                     return dbMessage;

@@ -67,6 +67,9 @@ namespace SIVApp.Tests
             Assert.True(_grid.ObterFotosLocalizacao(out localizacoes).Sucesso);
             Assert.Equal(new[] { "Frente", "Tanque", "Placa" }, localizacoes.Select(l => l.Descricao));
             Assert.Equal(new[] { "FRENTE", "TANQUE" }, _grid.LocalizacaoComFotoCadastrada);
+
+            Banco.Valor(Banco.Principal, "DROP TABLE SIVPP_FotosLocalizacoes");
+            Assert.False(_grid.ObterFotosLocalizacao(out _).Sucesso);
         }
 
         [Fact]

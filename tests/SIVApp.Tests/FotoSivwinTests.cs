@@ -87,6 +87,10 @@ namespace SIVApp.Tests
             Assert.True(grid.ObterPorProjeto(out var imagens).Sucesso);
             Assert.Equal(new[] { "Lateral" }, imagens.Select(i => i.Descricao));
             Assert.Equal(new[] { 1, 19 }, grid.LocalizacaoComFotoCadastradaSisLit);
+
+            Banco.Valor(Banco.Principal, "DROP TABLE TabelaFotosTipos; DROP TABLE ProjetoImagem");
+            Assert.False(grid.ObterFotosAcessibilidadeManualList(out _).Sucesso);
+            Assert.False(grid.ObterPorProjeto(out _).Sucesso);
         }
 
         [Fact]

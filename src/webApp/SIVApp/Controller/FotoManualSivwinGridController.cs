@@ -117,6 +117,10 @@ namespace SIVApp.Controller
             }
 
             mensagem = TabelaFotosTiposListInfo.TryGetCaracteristicaTipo(servicoViewListInfo[0].TipoCaracteristicaAcessibilidade.ToString()[0].ToString(), ref fotosManualList);
+            if (!mensagem.Sucesso)
+            {
+                return mensagem;
+            }
 
             FotosManualList fotosManualListInspecao;
             mensagem = FotosManualList.TryGetInspecaoId(_inspecaoId, out fotosManualListInspecao);
@@ -148,6 +152,10 @@ namespace SIVApp.Controller
             }
 
             Mensagem mensagem = ProjetoImagemViewListInfo.TryGetFotosManuaisByProjeto(servicoViewListInfo[0].ProjetoSisLitIdentificacao, ref fotosManualList);
+            if (!mensagem.Sucesso)
+            {
+                return mensagem;
+            }
 
             FotosManualList fotosManualListInspecao;
             mensagem = FotosManualList.TryGetInspecaoId(_inspecaoId, out fotosManualListInspecao);
