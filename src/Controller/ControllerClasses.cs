@@ -22,7 +22,6 @@ using SIVPP.Library.ParametrosFotos;
 using SIVPP.Library.Servico;
 using SIVPPWebServiceController;
 using Csla;
-using Csla.Core;
 using SIVPP_Mensagens.ResourcesFile;
 using SIVPP.Library;
 using SIV.Library;
@@ -391,7 +390,7 @@ namespace SIVApp.Controller
             set
             {
                 _fotoManual = value;
-                ((BusinessBase)_fotoManual).BeginEdit();
+                _fotoManual.BeginEdit();
             }
         }
 
@@ -432,7 +431,7 @@ namespace SIVApp.Controller
             _fotoManual.InspecaoId = inspecaoId;
             _fotoManual.Descricao = fotoDescricao;
 
-            ((BusinessBase)_fotoManual).BeginEdit();
+            _fotoManual.BeginEdit();
 
             return mensagem;
 
@@ -809,15 +808,15 @@ namespace SIVApp.Controller
                 {
                     foreach (string descricao in _listaDescricao)
                     {
-                        if ((dtrLocalizacoesExistentes.ImagemNome.ToString()).Contains(descricao.ToString()) && descricao.ToString() != "Extra")
+                        if (dtrLocalizacoesExistentes.ImagemNome.Contains(descricao) && descricao != "Extra")
                         {
-                            _localizacaoComFotoCadastrada.Add(descricao.ToString().ToUpper());
+                            _localizacaoComFotoCadastrada.Add(descricao.ToUpper());
                             break;
                         }
 
-                        if (dtrLocalizacoesExistentes.ImagemNome.ToString().Contains(("'" + descricao.ToString() + "'")))
+                        if (dtrLocalizacoesExistentes.ImagemNome.Contains("'" + descricao + "'"))
                         {
-                            _localizacaoComFotoCadastrada.Add(descricao.ToString());
+                            _localizacaoComFotoCadastrada.Add(descricao);
                             break;
                         }
                     }

@@ -341,7 +341,7 @@ namespace SIVApp.Controller
                 fotoEnviada = cadastrarImagemLaudoController.Processar(unidadeOrganizacional.CpfCnpj, autenticacoeViewListInfo[0].Login, autenticacoeViewListInfo[0].Senha, System.Environment.MachineName, SIVAppParametros.VersaoAplicacaoSIVApp, Otimiza.Windows.DatabaseVersion.GetDatabaseVersion("SIVPP", SIVPP.Library.Database.SivppConnection).Version, Foto.Id, true, unidadeOrganizacional.NomeIdentificacaoRapida, SIVAppParametros.NomeAplicacaoSIVApp, numeroLaudo, digitoVerificador, consultarInspecaoWS);
                 if (!fotoEnviada)
                 {
-                    mensagem = new Mensagem(string.Format(SIVPP_Mensagens.ResourcesFile.MensagemErro.FalhaEnvioFotoWebService, new object[] { unidadeOrganizacional.CpfCnpj, unidadeOrganizacional.NomeRazaoSocial, ServicoNumero, cadastrarImagemLaudoController.MensagemExcecao.Severidade, cadastrarImagemLaudoController.MensagemExcecao.Codigo, cadastrarImagemLaudoController.MensagemExcecao.Descricao }));
+                    mensagem = new Mensagem(string.Format(SIVPP_Mensagens.ResourcesFile.MensagemErro.FalhaEnvioFotoWebService, unidadeOrganizacional.CpfCnpj, unidadeOrganizacional.NomeRazaoSocial, ServicoNumero, cadastrarImagemLaudoController.MensagemExcecao.Severidade, cadastrarImagemLaudoController.MensagemExcecao.Codigo, cadastrarImagemLaudoController.MensagemExcecao.Descricao));
                     fotoTemp = null;
                     if (Foto.TryGet(Foto.Id, out fotoTemp).Sucesso)
                     {
@@ -358,7 +358,7 @@ namespace SIVApp.Controller
                 {
                     if (mensagem.Codigo > 4000)
                     {
-                        mensagem = new Mensagem(string.Format(SIVPP_Mensagens.ResourcesFile.MensagemErro.FalhaEnvioFotoLocal, new object[] { unidadeOrganizacional.CpfCnpj, unidadeOrganizacional.NomeRazaoSocial, ServicoNumero, cadastrarImagemLaudoController.MensagemExcecao.Severidade, cadastrarImagemLaudoController.MensagemExcecao.Codigo, cadastrarImagemLaudoController.MensagemExcecao.Descricao }));
+                        mensagem = new Mensagem(string.Format(SIVPP_Mensagens.ResourcesFile.MensagemErro.FalhaEnvioFotoLocal, unidadeOrganizacional.CpfCnpj, unidadeOrganizacional.NomeRazaoSocial, ServicoNumero, cadastrarImagemLaudoController.MensagemExcecao.Severidade, cadastrarImagemLaudoController.MensagemExcecao.Codigo, cadastrarImagemLaudoController.MensagemExcecao.Descricao));
                     }
 
                     return mensagem;
@@ -374,7 +374,7 @@ namespace SIVApp.Controller
                 {
                     if (mensagem.Codigo > 4000)
                     {
-                        mensagem = new Mensagem(string.Format(SIVPP_Mensagens.ResourcesFile.MensagemErro.FalhaEnvioFotoLocal, new object[] { unidadeOrganizacional.CpfCnpj, unidadeOrganizacional.NomeRazaoSocial, ServicoNumero, cadastrarImagemLaudoController.MensagemExcecao.Severidade, cadastrarImagemLaudoController.MensagemExcecao.Codigo, cadastrarImagemLaudoController.MensagemExcecao.Descricao }));
+                        mensagem = new Mensagem(string.Format(SIVPP_Mensagens.ResourcesFile.MensagemErro.FalhaEnvioFotoLocal, unidadeOrganizacional.CpfCnpj, unidadeOrganizacional.NomeRazaoSocial, ServicoNumero, cadastrarImagemLaudoController.MensagemExcecao.Severidade, cadastrarImagemLaudoController.MensagemExcecao.Codigo, cadastrarImagemLaudoController.MensagemExcecao.Descricao));
                     }
 
                     return mensagem;
@@ -387,7 +387,7 @@ namespace SIVApp.Controller
                     {
                         if (mensagem.Codigo > 4000)
                         {
-                            mensagem = new Mensagem(string.Format(SIVPP_Mensagens.ResourcesFile.MensagemErro.FalhaEnvioFotoLocal, new object[] { unidadeOrganizacional.CpfCnpj, unidadeOrganizacional.NomeRazaoSocial, ServicoNumero, cadastrarImagemLaudoController.MensagemExcecao.Severidade, cadastrarImagemLaudoController.MensagemExcecao.Codigo, cadastrarImagemLaudoController.MensagemExcecao.Descricao }));
+                            mensagem = new Mensagem(string.Format(SIVPP_Mensagens.ResourcesFile.MensagemErro.FalhaEnvioFotoLocal, unidadeOrganizacional.CpfCnpj, unidadeOrganizacional.NomeRazaoSocial, ServicoNumero, cadastrarImagemLaudoController.MensagemExcecao.Severidade, cadastrarImagemLaudoController.MensagemExcecao.Codigo, cadastrarImagemLaudoController.MensagemExcecao.Descricao));
                         }
 
                         return mensagem;
