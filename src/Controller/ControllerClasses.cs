@@ -108,8 +108,8 @@ namespace SIVApp.Controller
             e.Initialized = true;
 
             // Valida os parametros operacionais
-            ParametrosOperacionais parametrosOperacionadis;
-            _mensagem = ParametrosOperacionais.TryGet(out parametrosOperacionadis);
+            ParametrosOperacionais parametrosOperacionais;
+            _mensagem = ParametrosOperacionais.TryGet(out parametrosOperacionais);
             if (!_mensagem.Sucesso)
             {
                 return;

@@ -253,14 +253,14 @@ namespace SIVApp.Controller
                     return mensagem;
                 }
 
-                PrincipalLibrary.Autenticacoes.AutenticacaoViewListInfo autenticacoeViewListInfo;
-                mensagem = PrincipalLibrary.Autenticacoes.AutenticacaoViewListInfo.TryGetAutenticacaoEmpresaById(unidadeOrganizacional.Id, out autenticacoeViewListInfo);
+                PrincipalLibrary.Autenticacoes.AutenticacaoViewListInfo autenticacaoViewListInfo;
+                mensagem = PrincipalLibrary.Autenticacoes.AutenticacaoViewListInfo.TryGetAutenticacaoEmpresaById(unidadeOrganizacional.Id, out autenticacaoViewListInfo);
                 if (!mensagem.Sucesso)
                 {
                     return mensagem;
                 }
 
-                if (autenticacoeViewListInfo.Count == 0)
+                if (autenticacaoViewListInfo.Count == 0)
                 {
                     return new Mensagem(string.Format(SIVPP_Mensagens.ResourcesFile.MensagemAlerta.AutenticacaoNaoCadastrada, unidadeOrganizacional.CpfCnpj));
                 }
@@ -299,7 +299,7 @@ namespace SIVApp.Controller
                 using (System.IO.Stream fluxo = new System.IO.MemoryStream(imagemBinario))
                 {
                     StorageUploadController storageUploadController = new StorageUploadController();
-                    fotoEnviada = storageUploadController.Processar(unidadeOrganizacional.Id, Foto.Id, Foto.StorageArquivoChave, Foto.NomeArquivo, fluxo, SIVAppParametros.UsuarioSIVApp, autenticacoeViewListInfo[0].Login, autenticacoeViewListInfo[0].Senha, SIVAppParametros.NomeAplicacaoSIVApp, SIVAppParametros.VersaoAplicacaoSIVApp, SIVAppParametros.VersaoBancoSIVPP, linkServico);
+                    fotoEnviada = storageUploadController.Processar(unidadeOrganizacional.Id, Foto.Id, Foto.StorageArquivoChave, Foto.NomeArquivo, fluxo, SIVAppParametros.UsuarioSIVApp, autenticacaoViewListInfo[0].Login, autenticacaoViewListInfo[0].Senha, SIVAppParametros.NomeAplicacaoSIVApp, SIVAppParametros.VersaoAplicacaoSIVApp, SIVAppParametros.VersaoBancoSIVPP, linkServico);
                     if (!fotoEnviada)
                     {
                         fotoTemp = null;
@@ -338,7 +338,7 @@ namespace SIVApp.Controller
                 int.TryParse(inspecoesViewListInfo[0].LaudoDigitoVerificador, out digitoVerificador);
 
                 SIVPPCadastrarImagemLaudoController cadastrarImagemLaudoController = new SIVPPCadastrarImagemLaudoController();
-                fotoEnviada = cadastrarImagemLaudoController.Processar(unidadeOrganizacional.CpfCnpj, autenticacoeViewListInfo[0].Login, autenticacoeViewListInfo[0].Senha, System.Environment.MachineName, SIVAppParametros.VersaoAplicacaoSIVApp, Otimiza.Windows.DatabaseVersion.GetDatabaseVersion("SIVPP", SIVPP.Library.Database.SivppConnection).Version, Foto.Id, true, unidadeOrganizacional.NomeIdentificacaoRapida, SIVAppParametros.NomeAplicacaoSIVApp, numeroLaudo, digitoVerificador, consultarInspecaoWS);
+                fotoEnviada = cadastrarImagemLaudoController.Processar(unidadeOrganizacional.CpfCnpj, autenticacaoViewListInfo[0].Login, autenticacaoViewListInfo[0].Senha, System.Environment.MachineName, SIVAppParametros.VersaoAplicacaoSIVApp, Otimiza.Windows.DatabaseVersion.GetDatabaseVersion("SIVPP", SIVPP.Library.Database.SivppConnection).Version, Foto.Id, true, unidadeOrganizacional.NomeIdentificacaoRapida, SIVAppParametros.NomeAplicacaoSIVApp, numeroLaudo, digitoVerificador, consultarInspecaoWS);
                 if (!fotoEnviada)
                 {
                     mensagem = new Mensagem(string.Format(SIVPP_Mensagens.ResourcesFile.MensagemErro.FalhaEnvioFotoWebService, unidadeOrganizacional.CpfCnpj, unidadeOrganizacional.NomeRazaoSocial, ServicoNumero, cadastrarImagemLaudoController.MensagemExcecao.Severidade, cadastrarImagemLaudoController.MensagemExcecao.Codigo, cadastrarImagemLaudoController.MensagemExcecao.Descricao));
